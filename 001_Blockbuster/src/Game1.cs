@@ -234,11 +234,11 @@ namespace Blockbuster
 
             foreach (var block in blocks)
             {
-                if (block.visible && block.blockType == Block.blockTypes.Invisible)
+                if (block.visible && block.blockType == Block.blockTypes.invisible)
                     spriteBatch.Draw(block.sprite, block.position, new Color(255, 255, 255, 175));
-                if (block.visible && block.blockType == Block.blockTypes.Normal)
+                if (block.visible && block.blockType == Block.blockTypes.normal)
                     spriteBatch.Draw(block.sprite, block.position, Color.White);
-                if (block.visible && block.blockType == Block.blockTypes.Durable)
+                if (block.visible && block.blockType == Block.blockTypes.strudyThreeHit)
                     spriteBatch.Draw(block.sprite, block.position, Color.White);
 
             }
@@ -509,7 +509,7 @@ namespace Blockbuster
                     // The paddle bounce aims the ball from the paddle's deflection point through
                     // the ball centre, so the contact position decides the angle.
                     ball.direction = findDirection(ball.centerPosition, paddle.deflectionCircleCenterPoint);
-                    ball.ballLastHit = Ball.lastHit.paddle;
+                    ball.ballLastHit = Ball.lastHit.Paddle;
                     // With fewer than three balls, touching the paddle ends the hit streak. With
                     // three or more balls, the multiplier keeps growing.
                     if (balls.Count < 3) scoreMultiplier = 1;
@@ -525,7 +525,7 @@ namespace Blockbuster
                     {
                         if (ball.rectangle.Intersects(block.rectangle))
                         {
-                            if (block.powerUpType != PowerUp.powerUpTypes.None)
+                            if (block.powerUpType != PowerUp.powerUpTypes.none)
                             {
 
                                 // Power-ups sound and drop only on the hit that leaves the block
@@ -534,32 +534,32 @@ namespace Blockbuster
                                 { soundBank.PlayCue("powerUp"); }
 
 
-                                if (block.powerUpType == PowerUp.powerUpTypes.EightBall && block.hitsBeforeDestruction == 1)
+                                if (block.powerUpType == PowerUp.powerUpTypes.eightball && block.hitsBeforeDestruction == 1)
                                 {
                                     powerUps.Add(new EightBallPowerUp(this, block.position));
                                 }
 
-                                if (block.powerUpType == PowerUp.powerUpTypes.ThreeBalls && block.hitsBeforeDestruction == 1)
+                                if (block.powerUpType == PowerUp.powerUpTypes.threeBall && block.hitsBeforeDestruction == 1)
                                 {
                                     powerUps.Add(new ThreeBallPowerUp(this, block.position));
                                 }
 
-                                if (block.powerUpType == PowerUp.powerUpTypes.ExpandPaddle && block.hitsBeforeDestruction == 1)
+                                if (block.powerUpType == PowerUp.powerUpTypes.PaddleExpand && block.hitsBeforeDestruction == 1)
                                 {
                                     powerUps.Add(new PaddleExpandPowerUp(this, block.position));
                                 }
 
-                                if (block.powerUpType == PowerUp.powerUpTypes.ExtraLife && block.hitsBeforeDestruction == 1)
+                                if (block.powerUpType == PowerUp.powerUpTypes.extraLife && block.hitsBeforeDestruction == 1)
                                 {
                                     powerUps.Add(new ExtraLifePowerUp(this, block.position));
                                 }
 
-                                if (block.powerUpType == PowerUp.powerUpTypes.SpeedUp && block.hitsBeforeDestruction == 1)
+                                if (block.powerUpType == PowerUp.powerUpTypes.speedUp && block.hitsBeforeDestruction == 1)
                                 {
                                     powerUps.Add(new SpeedUpPowerUp(this, block.position));
                                 }
 
-                                if (block.powerUpType == PowerUp.powerUpTypes.Unstopaball && block.hitsBeforeDestruction == 1)
+                                if (block.powerUpType == PowerUp.powerUpTypes.unstopaball && block.hitsBeforeDestruction == 1)
                                 {
                                     powerUps.Add(new UnstopaballPowerUp(this, block.position));
                                 }
@@ -723,7 +723,7 @@ namespace Blockbuster
                 score += scoreMultiplier;
                 levelScore += scoreMultiplier;
                 scoreMultiplier++;
-                ball.ballLastHit = Ball.lastHit.brick;
+                ball.ballLastHit = Ball.lastHit.block;
                 float width = viewport.Width;
                 // Maps the ball's X onto a stereo pan from -1 (left edge) to 1 (right edge). For
                 // example, on a 1280-wide viewport x = 320 gives (320 / 1280) * 2 - 1 = -0.5.
