@@ -78,7 +78,7 @@ namespace Blockbuster
         public List<Block> DeserializeFromXML(int level)
         {
             XmlSerializer deserializer = new XmlSerializer(typeof(List<Block>));
-            TextReader textReader = new StreamReader("..\\..\\..\\..\\Blockbuster\\Levels\\Pack1\\blocks" + level + ".xml");
+            TextReader textReader = new StreamReader("../../../../Blockbuster/Levels/Pack1/blocks" + level + ".xml");
             List<Block> loadedBlocks = (List<Block>)deserializer.Deserialize(textReader);
             textReader.Close();
             return loadedBlocks;
@@ -89,7 +89,7 @@ namespace Blockbuster
             try
             {
                 XmlSerializer serializer = new XmlSerializer(typeof(List<Block>));
-                TextWriter textWriter = new StreamWriter("..\\..\\..\\..\\blocks" + level + ".xml");
+                TextWriter textWriter = new StreamWriter("../../../../blocks" + level + ".xml");
                 serializer.Serialize(textWriter, blocksToSerialise);
                 textWriter.Close();
             }
