@@ -72,6 +72,7 @@ namespace Blockbuster
                 LastLevelCleared = true;
                 game.GameStarted = false;
                 game.level = 1;
+                loadLevel(game, game.level);
             }
         }
 
