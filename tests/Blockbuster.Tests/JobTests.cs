@@ -122,6 +122,8 @@ namespace Blockbuster.Tests
                 fixture.SetBlocks(target, fixture.NewBlock(200, 100, Block.blockTypes.normal));
                 Ball ball = fixture.AimAt(target);
 
+                // The counted hit plays the cue BrickHit and the sound BrickHit; a failing sound
+                // call would throw out of the frame.
                 fixture.Frame();
 
                 Assert.DoesNotContain(target, game.blocks);
