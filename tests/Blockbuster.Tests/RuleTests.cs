@@ -210,11 +210,11 @@ namespace Blockbuster.Tests
         }
 
         /// <summary>
-        /// Hits a block, touches the paddle, hits another block, with this many balls in play.
+        /// Hits a block, touches the paddle, hits another block, with this many balls in play. Starts
+        /// right after a cleared level, which left one ball on the paddle and the multiplier at 1.
         /// </summary>
         private int ScoreAroundAPaddleTouch(Game1 game, int ballCount)
         {
-            game.loadLevel(game, 1);
             while (game.balls.Count < ballCount)
             {
                 game.balls.Add(new Ball(game, new Vector2(100, 400), Vector2.Zero));
