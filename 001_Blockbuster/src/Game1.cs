@@ -69,6 +69,7 @@ namespace Blockbuster
                 {
                     highScore = score;
                 }
+                score = 0;
                 LastLevelCleared = true;
                 game.GameStarted = false;
                 game.level = 1;
@@ -79,7 +80,7 @@ namespace Blockbuster
         public List<Block> DeserializeFromXML(int level)
         {
             XmlSerializer deserializer = new XmlSerializer(typeof(List<Block>));
-            TextReader textReader = new StreamReader("../../../../Blockbuster/Levels/Pack1/blocks" + level + ".xml");
+            using TextReader textReader = new StreamReader("../../../../Blockbuster/Levels/Pack1/blocks" + level + ".xml");
             List<Block> loadedBlocks = (List<Block>)deserializer.Deserialize(textReader);
             textReader.Close();
             return loadedBlocks;
@@ -90,7 +91,7 @@ namespace Blockbuster
             try
             {
                 XmlSerializer serializer = new XmlSerializer(typeof(List<Block>));
-                TextWriter textWriter = new StreamWriter("../../../../blocks" + level + ".xml");
+                using TextWriter textWriter = new StreamWriter("../../../../blocks" + level + ".xml");
                 serializer.Serialize(textWriter, blocksToSerialise);
                 textWriter.Close();
             }
@@ -382,6 +383,12 @@ namespace Blockbuster
 
         private void restartGame()
         {
+            if (highScore < score)
+            {
+                highScore = score;
+            }
+            score = 0;
+            levelScore = 0;
             lives = initialPlayerOneLives;
             level = startingLevel;
             loadLevel(this, level);
@@ -526,11 +533,12 @@ namespace Blockbuster
                     {
                         if (ball.rectangle.Intersects(block.rectangle))
                         {
-                            if (block.powerUpType != PowerUp.powerUpTypes.none)
+                            if (block.powerUpType != PowerUp.powerUpTypes.none && block.guardAginstDoubleHitTimer.expired(gameTime1))
                             {
 
-                                // Power-ups sound and drop only on the hit that leaves the block
-                                // at its last point, not on earlier hits to a durable block.
+                                // Power-ups sound and drop only on a counted hit that leaves the
+                                // block at its last point, not on earlier hits to a durable block
+                                // or on contacts inside the double-hit window.
                                 if (block.hitsBeforeDestruction == 1)
                                 { soundBank.PlayCue("powerUp"); }
 
@@ -647,7 +655,7 @@ namespace Blockbuster
                         }
                         else unstopBall.ballWasRefelctedLastGameCycle = false;
                     }
-                    else unstopBall.ballWasRefelctedLastGameCycle = false;
+                    else break;
                 }
             }
 

@@ -25,6 +25,17 @@ namespace Blockbuster.Tests
 
         public Game1 Game { get; private set; }
 
+        /// <summary>
+        /// The game's running score, which only the HUD shows.
+        /// </summary>
+        public int Score
+        {
+            get { return (int)ScoreField.GetValue(Game); }
+            set { ScoreField.SetValue(Game, value); }
+        }
+
+        private static readonly FieldInfo ScoreField = typeof(Game1).GetField("score", BindingFlags.NonPublic | BindingFlags.Instance);
+
         public GameFixture()
         {
             thread = new Thread(() =>

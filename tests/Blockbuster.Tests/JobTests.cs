@@ -179,6 +179,8 @@ namespace Blockbuster.Tests
             {
                 game.lives = 0;
                 game.level = 3;
+                int finalScore = game.highScore + 7;
+                fixture.Score = finalScore;
                 Ball ball = game.balls[0];
                 ball.position = new Vector2(640, 715);
                 ball.hasBeenLaunched = true;
@@ -188,6 +190,8 @@ namespace Blockbuster.Tests
                 Assert.False(game.GameStarted);
                 Assert.Equal(5, game.lives);
                 Assert.Equal(1, game.level);
+                Assert.Equal(finalScore, game.highScore);
+                Assert.Equal(0, fixture.Score);
             });
         }
 

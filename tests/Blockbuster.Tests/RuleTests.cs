@@ -242,8 +242,16 @@ namespace Blockbuster.Tests
                 fixture.SetBlocks(brick, fixture.NewBlock(200, 100, Block.blockTypes.normal));
 
                 fixture.Hit(brick);
-                fixture.Hit(brick);
+                fixture.AimAt(brick);
+                fixture.Frame();
+                Assert.Equal(1, brick.hitsBeforeDestruction);
+
+                // A contact inside the double-hit window is not a hit and drops nothing.
+                fixture.AimAt(brick);
+                fixture.Frame(2);
                 Assert.Empty(game.powerUps);
+
+                fixture.Frame(6);
                 fixture.Hit(brick);
                 Assert.IsType<ThreeBallPowerUp>(Assert.Single(game.powerUps));
             });
@@ -337,11 +345,15 @@ namespace Blockbuster.Tests
             fixture.Run(game =>
             {
                 game.level = 6;
+                int finalScore = game.highScore + 7;
+                fixture.Score = finalScore;
                 game.blocks.Clear();
                 fixture.Frame();
 
                 Assert.True(game.LastLevelCleared);
                 Assert.False(game.GameStarted);
+                Assert.Equal(finalScore, game.highScore);
+                Assert.Equal(0, fixture.Score);
 
                 fixture.Frame();
                 Assert.Equal(1, game.level);
