@@ -175,9 +175,9 @@ namespace BlockbusterCustomGameLibrary
         public Block(ExtendedGame game, Vector2 Position, textureTypes TextureType)
         {
             textureType = TextureType;
+            blockType = blockTypes.normal;
             loadSpriteTextureBasedOntextureTypes(game);
             position = Position;
-            blockType = blockTypes.normal;
             guardAginstDoubleHitTimer = new Timer(guardAginstDoubleHitTimerLength, game.gameTime1);
         }
 

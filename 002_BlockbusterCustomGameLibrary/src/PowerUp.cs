@@ -34,9 +34,7 @@ namespace BlockbusterCustomGameLibrary
             // rand.Next(200) gives 0 to 199, so the X drift runs from +0.5 down to just above -0.5
             // while Y is always -1. For example, 50 gives 0.25.
             direction = new Vector2((ranNum / 200) * -1 + .5f, -1);
-            // This type is set to threeBall, not unstopaball, so code that switches on powerUpType
-            // treats this drop as a three-ball drop.
-            powerUpType = powerUpTypes.threeBall;
+            powerUpType = powerUpTypes.unstopaball;
         }
 
         public override void powerUpGame(ExtendedGame game)
@@ -67,15 +65,13 @@ namespace BlockbusterCustomGameLibrary
             powerUpType = powerUpTypes.eightball;
         }
 
-        /// <summary>
-        /// This overload does not set powerUpType, so it stays at the enum default, none.
-        /// </summary>
         public EightBallPowerUp(ExtendedGame game, Vector2 Position, Vector2 Direction)
         {
             sprite = game.Content.Load<Texture2D>("8Ball");
             position = Position;
             speed = defaultSpeed;
             direction = Direction;
+            powerUpType = powerUpTypes.eightball;
         }
 
         public override void powerUpGame(ExtendedGame game)
