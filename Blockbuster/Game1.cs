@@ -109,7 +109,7 @@ namespace Blockbuster
             Content.RootDirectory = "Content";
             graphics.PreferredBackBufferWidth = 1280;
             graphics.PreferredBackBufferHeight = 720;
-            graphics.IsFullScreen = RunInFullScreen; ;
+            graphics.IsFullScreen = RunInFullScreen;
             gameMenu = new GameMenu(this);
             levelScores.Add(new LevelScore("Joe Blow", 1, 12345));
             levelScores.Add(new LevelScore("Crazy Gamer",2, 12345));
@@ -140,7 +140,7 @@ namespace Blockbuster
             viewport = graphics.GraphicsDevice.Viewport;
             // Insets the playfield by 3.8% on each side. At 1280x720 this gives left 48, top 27,
             // width 1182 and height 665.
-            safeBounds = new Rectangle((int)((viewport.Width) * 0.038f), (int)((viewport.Height) * 0.038f), (int)(viewport.Width * 0.924f), (int)(viewport.Height * 0.924f));
+            safeBounds = new Rectangle((int)((viewport.Width) * SafeAreaPortion), (int)((viewport.Height) * SafeAreaPortion), (int)(viewport.Width * 0.924f), (int)(viewport.Height * 0.924f));
             spriteBatch = new SpriteBatch(GraphicsDevice);
             gameMenu.LoadContent();
 
@@ -189,8 +189,7 @@ namespace Blockbuster
         protected override void Update(GameTime gameTime)
         {
             gameTime1 = gameTime;
-            var gamePadButtons = gamePad.Buttons;
-            if (gamePadButtons.Back == Microsoft.Xna.Framework.Input.ButtonState.Pressed)
+            if (gamePad.Buttons.Back == ButtonState.Pressed)
                 Exit();
 
             if (GamePad.GetState(PlayerIndex.One).Buttons.Back == ButtonState.Pressed || Keyboard.GetState().IsKeyDown(Keys.Escape))
@@ -300,9 +299,8 @@ namespace Blockbuster
                 paddle.position.X += gamePad.ThumbSticks.Left.X * speedModifier;
 
 
-                var gamePadButtons = gamePad.Buttons;
                 // Launching sets the flags on every ball, including ones already in flight.
-                if (gamePadButtons.A == ButtonState.Pressed || mouseState.LeftButton == ButtonState.Pressed || keys.IsKeyDown(Keys.Space))
+                if (gamePad.Buttons.A == ButtonState.Pressed || mouseState.LeftButton == ButtonState.Pressed || keys.IsKeyDown(Keys.Space))
                 {
                     foreach (var ball in balls)
                     {
@@ -333,9 +331,7 @@ namespace Blockbuster
             {
                 // Any of the four pads' Start, or the A key, starts the game. The last pad whose
                 // Start is seen this frame becomes the controlling pad.
-                GamePadState gamePad = GamePad.GetState(PlayerIndex.One);
-                var gamePadButtons = gamePad.Buttons;
-                if (gamePadButtons.Start == ButtonState.Pressed)
+                if (GamePad.GetState(PlayerIndex.One).Buttons.Start == ButtonState.Pressed)
                 {
                     SelectedGamePad = 1;
                     GameStarted = true;
@@ -343,18 +339,14 @@ namespace Blockbuster
                 }
 
             
-                GamePadState gamePadTwo = GamePad.GetState(PlayerIndex.Two);
-                var gamePadButtonsTwo = gamePadTwo.Buttons;
-                if (gamePadButtonsTwo.Start == ButtonState.Pressed)
+                if (GamePad.GetState(PlayerIndex.Two).Buttons.Start == ButtonState.Pressed)
                 {
                     SelectedGamePad = 2;
                     GameStarted = true;
 
                 }
 
-                GamePadState gamePadThree = GamePad.GetState(PlayerIndex.Three);
-                var gamePadButtonsThree = gamePadThree.Buttons;
-                if (gamePadButtonsThree.Start == ButtonState.Pressed)
+                if (GamePad.GetState(PlayerIndex.Three).Buttons.Start == ButtonState.Pressed)
                 {
                     SelectedGamePad = 3;
                     GameStarted = true;
@@ -362,9 +354,7 @@ namespace Blockbuster
                 }
 
 
-                GamePadState gamePadFour = GamePad.GetState(PlayerIndex.Four);
-                var gamePadButtonsFour = gamePadFour.Buttons;
-                if (gamePadButtonsFour.Start == ButtonState.Pressed)
+                if (GamePad.GetState(PlayerIndex.Four).Buttons.Start == ButtonState.Pressed)
                 {
                     SelectedGamePad = 4;
                     GameStarted = true;
@@ -775,13 +765,9 @@ namespace Blockbuster
         /// </summary>
         Vector2 findDirection(Vector2 destinatoinPoint, Vector2 originPoint)
         {
-            Vector2 direction = new Vector2();
-
-
-
             float yChange = destinatoinPoint.Y - originPoint.Y;
             float xChange = destinatoinPoint.X - originPoint.X;
-            direction = new Vector2(xChange, yChange);
+            Vector2 direction = new Vector2(xChange, yChange);
             direction.Normalize();
             return direction;
         }
