@@ -437,7 +437,7 @@ namespace Blockbuster
 
         private void HandleCollisions()
         {
-            List<Ball> unstopBalls = new List<Ball>();
+            List<Ball> cornerHitBalls = new List<Ball>();
             foreach (var ball in balls)
             {
                 // Walls clamp the ball back inside safeBounds before reflecting it, so it cannot
@@ -575,7 +575,7 @@ namespace Blockbuster
                                     ball.ballWasRefelctedLastGameCycle = true;
                                     // A ball handled by a face bounce is taken out of the corner
                                     // list, so it is not resolved a second time below.
-                                    unstopBalls.Remove(ball);
+                                    cornerHitBalls.Remove(ball);
                                     ball.direction.Y *= -1;
                                 }
                                 blockHitOperations(block, ball);
@@ -586,7 +586,7 @@ namespace Blockbuster
                                 if (!ball.isUnstopaball)
                                     {
                                         ball.ballWasRefelctedLastGameCycle = true;
-                                        unstopBalls.Remove(ball);
+                                        cornerHitBalls.Remove(ball);
                                         ball.direction.X *= -1;
                                     
 
@@ -595,7 +595,7 @@ namespace Blockbuster
  
                             }
 
-                            else unstopBalls.Add(ball);
+                            else cornerHitBalls.Add(ball);
         
                         }
                     }
@@ -624,26 +624,26 @@ namespace Blockbuster
                 }
             }
 
-            foreach (var unstopBall in unstopBalls)
+            foreach (var cornerHitBall in cornerHitBalls)
             {
                 foreach (var block in blocks)
                 {
-                    if (!unstopBall.ballWasRefelctedLastGameCycle)
+                    if (!cornerHitBall.ballWasRefelctedLastGameCycle)
                     {
-                        if (block.rectangle.Intersects(unstopBall.rectangle))
+                        if (block.rectangle.Intersects(cornerHitBall.rectangle))
                         {
-                            if ((perPixleCollisionDetection(unstopBall, block) == true) && (unstopBall.isUnstopaball == false))
+                            if ((perPixleCollisionDetection(cornerHitBall, block) == true) && (cornerHitBall.isUnstopaball == false))
                             {
                                 // A corner hit sends the ball straight away from the block centre
                                 // rather than mirroring it.
-                                unstopBall.direction = findDirection(unstopBall.centerPosition, block.centerPosition);
+                                cornerHitBall.direction = findDirection(cornerHitBall.centerPosition, block.centerPosition);
 
-                                blockHitOperations(block, unstopBall);
+                                blockHitOperations(block, cornerHitBall);
 
-                                unstopBall.ballWasRefelctedLastGameCycle = true;
+                                cornerHitBall.ballWasRefelctedLastGameCycle = true;
                             }
                         }
-                        else unstopBall.ballWasRefelctedLastGameCycle = false;
+                        else cornerHitBall.ballWasRefelctedLastGameCycle = false;
                     }
                     else break;
                 }
