@@ -87,22 +87,14 @@ namespace BlockbusterCustomGameLibrary
                 foreach (Ball ballIter in ballsToIterateThrough)
                 {
                     if (ballIter.isUnstopaball) { isUnstopaball = true; }
-                    Ball newBall1 = new Ball(game, ballIter.position, new Vector2(-1, -1));
-                    Ball newBall2 = new Ball(game, ballIter.position, new Vector2(0, -1));
-                    Ball newBall3 = new Ball(game, ballIter.position, new Vector2(1, -1));
-                    Ball newBall4 = new Ball(game, ballIter.position, new Vector2(-1, -.1f));
-                    Ball newBall5 = new Ball(game, ballIter.position, new Vector2(1, .1f));
-                    Ball newBall6 = new Ball(game, ballIter.position, new Vector2(-1, 1));
-                    Ball newBall7 = new Ball(game, ballIter.position, new Vector2(0, 1));
-                    Ball newBall8 = new Ball(game, ballIter.position, new Vector2(1, 1));
-                    game.balls.Add(newBall1);
-                    game.balls.Add(newBall2);
-                    game.balls.Add(newBall3);
-                    game.balls.Add(newBall4);
-                    game.balls.Add(newBall5);
-                    game.balls.Add(newBall6);
-                    game.balls.Add(newBall7);
-                    game.balls.Add(newBall8);
+                    game.balls.Add(new Ball(game, ballIter.position, new Vector2(-1, -1)));
+                    game.balls.Add(new Ball(game, ballIter.position, new Vector2(0, -1)));
+                    game.balls.Add(new Ball(game, ballIter.position, new Vector2(1, -1)));
+                    game.balls.Add(new Ball(game, ballIter.position, new Vector2(-1, -.1f)));
+                    game.balls.Add(new Ball(game, ballIter.position, new Vector2(1, .1f)));
+                    game.balls.Add(new Ball(game, ballIter.position, new Vector2(-1, 1)));
+                    game.balls.Add(new Ball(game, ballIter.position, new Vector2(0, 1)));
+                    game.balls.Add(new Ball(game, ballIter.position, new Vector2(1, 1)));
                 }
                 // you should be done with this list.  This way, we can accurately determine if an unstoppaball is in game.balls
                 ballsToIterateThrough.Clear();

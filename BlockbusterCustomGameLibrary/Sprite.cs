@@ -33,7 +33,6 @@ namespace BlockbusterCustomGameLibrary
             get
             {
                 int width = sprite.Width;
-                int height = sprite.Height;
 
 
                 // Width and height always come from the current texture, so swapping the sprite

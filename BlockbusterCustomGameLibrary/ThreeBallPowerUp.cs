@@ -38,10 +38,8 @@ namespace BlockbusterCustomGameLibrary
                 foreach (Ball ballIter in ballsToIterateThrough)
                 {
                     if (ballIter.isUnstopaball) { isUnstopaball = true; }
-                    Ball newBall1 = new Ball(game, ballIter.position, new Vector2(-1, -1));
-                    Ball newBall2 = new Ball(game, ballIter.position, new Vector2(1, -1));
-                    game.balls.Add(newBall1);
-                    game.balls.Add(newBall2);
+                    game.balls.Add(new Ball(game, ballIter.position, new Vector2(-1, -1)));
+                    game.balls.Add(new Ball(game, ballIter.position, new Vector2(1, -1)));
                 }
                 ballsToIterateThrough.Clear();
                 //if Unstopaball is on screen, make every ball an Unstopaball
