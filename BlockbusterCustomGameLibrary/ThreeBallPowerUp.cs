@@ -45,9 +45,9 @@ namespace BlockbusterCustomGameLibrary
                 //if Unstopaball is on screen, make every ball an Unstopaball
                 if (isUnstopaball)
                 {
-                    foreach (Ball undoerBall in game.balls)
+                    foreach (Ball ballIter in game.balls)
                     {
-                        undoerBall.isUnstopaball = true;
+                        ballIter.isUnstopaball = true;
                     }
                 }
             }
